@@ -170,11 +170,10 @@ public class BoardManager : MonoBehaviour {
 				Player player = FindObjectOfType(typeof (Player)) as Player;
 				GameObject[] grounds = GameObject.FindGameObjectsWithTag ("Ground");
 
-				// Gives indices 0 to Length-2, and Length-1 only when Random.value is exactly 1.
 				// Destroyed tiles compare equal to null, so the loop draws again.
-				int randomPosition = (int)(Random.value * (grounds.Length - 1));
+				int randomPosition = Random.Range (0, grounds.Length);
 				while (grounds [randomPosition] == null) {
-					randomPosition = (int)(Random.value * (grounds.Length - 1));
+					randomPosition = Random.Range (0, grounds.Length);
 				}
 				GroundTile gtScript = grounds [randomPosition].GetComponent<GroundTile>();
 
@@ -210,9 +209,8 @@ public class BoardManager : MonoBehaviour {
 		GameObject[] enemies = GameObject.FindGameObjectsWithTag ("Enemy");
 
 		bool enemyAdded = false;
-		// Integer division happens before the float conversion. 45 grounds and 3 enemies give 11,
-		// not 11.25.
-		float ratio = (grounds.Length / (1 + enemies.Length));
+		// Grounds per enemy, in float: 45 grounds and 3 enemies give 11.25.
+		float ratio = ((float)grounds.Length / (1 + enemies.Length));
 
 		// The matching checks below spawn nothing. The last branch spawns only when ratio is above
 		// the limit for the current count, for example above 20 grounds per enemy before 20
@@ -268,10 +266,10 @@ public class BoardManager : MonoBehaviour {
 		}
 		// 1 tout la
 		else if (grounds.Length >= 1) {
-			int randomPosition = (int)( Random.value * (grounds.Length - 1));
+			int randomPosition = Random.Range (0, grounds.Length);
 
 			while (grounds [randomPosition] == null) {
-				randomPosition = (int)(Random.value * (grounds.Length - 1));
+				randomPosition = Random.Range (0, grounds.Length);
 			}
 			GroundTile gtScript = grounds [randomPosition].GetComponent<GroundTile>();
 			
@@ -394,9 +392,9 @@ public class BoardManager : MonoBehaviour {
 
 		// Add coin
 		if (enemyAdded && Random.value < 0.5) {
-			int randomPosition = (int)(Random.value * (grounds.Length - 1));
+			int randomPosition = Random.Range (0, grounds.Length);
 			while (grounds [randomPosition] == null) {
-				randomPosition = (int)(Random.value * (grounds.Length - 1));
+				randomPosition = Random.Range (0, grounds.Length);
 			}
 			GroundTile gtScript = grounds [randomPosition].GetComponent<GroundTile>();
 			gtScript.AddBonus (Random.value < 0.3f ? coin : smallCoin);
