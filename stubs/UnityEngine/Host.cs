@@ -50,12 +50,7 @@ namespace UnityEngine {
 			scaledTime += Time.deltaTime;
 			Time.time = (float)scaledTime;
 
-			List<MonoBehaviour> behaviours = new List<MonoBehaviour> ();
-			foreach (GameObject gameObject in objects.ToArray ()) {
-				foreach (Component component in gameObject.components) {
-					if (component is MonoBehaviour behaviour) behaviours.Add (behaviour);
-				}
-			}
+			List<MonoBehaviour> behaviours = Components<MonoBehaviour> ();
 			foreach (MonoBehaviour behaviour in behaviours) {
 				if (behaviour && !behaviour.awoken) { behaviour.awoken = true; Send (behaviour, "Awake"); }
 			}
@@ -88,12 +83,7 @@ namespace UnityEngine {
 		}
 
 		static void Triggers () {
-			List<Collider2D> colliders = new List<Collider2D> ();
-			foreach (GameObject gameObject in objects) {
-				foreach (Component component in gameObject.components) {
-					if (component is Collider2D collider) colliders.Add (collider);
-				}
-			}
+			List<Collider2D> colliders = Components<Collider2D> ();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)> ();
 			List<(Collider2D, Collider2D)> entered = new List<(Collider2D, Collider2D)> ();
 			for (int i = 0; i < colliders.Count; i++) {
@@ -128,6 +118,17 @@ namespace UnityEngine {
 				messages [key] = method = key.Item1.GetMethod (message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 			}
 			if (method != null) method.Invoke (behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
+		}
+
+		// The components of that type in the scene now.
+		static List<T> Components<T> () where T : Component {
+			List<T> found = new List<T> ();
+			foreach (GameObject gameObject in objects) {
+				foreach (Component component in gameObject.components) {
+					if (component is T match) found.Add (match);
+				}
+			}
+			return found;
 		}
 
 		internal static Component First (Type type) {
