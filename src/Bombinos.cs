@@ -98,7 +98,7 @@ public class Bombinos : Enemy {
 			knockbackDirection.x = 0f;
 		}
 		
-		Vector2 nextPos = position + new Vector2 (knockbackDirection.x, knockbackDirection.y) * Time.deltaTime * GameManager.instance.universalSpeed;
+		Vector2 nextPos = position + knockbackDirection * Time.deltaTime * GameManager.instance.universalSpeed;
 
 		// Scaled by 0.6 each frame, so after 5 frames about 8% remains.
 		knockbackDirection *= reduceknockbackVector;
@@ -130,7 +130,7 @@ public class Bombinos : Enemy {
         }
         else
         {
-            Vector2 nextPos = position + new Vector2(direction.x, direction.y) * Time.deltaTime * GameManager.instance.universalSpeed;
+            Vector2 nextPos = position + direction * Time.deltaTime * GameManager.instance.universalSpeed;
             transform.position = nextPos;
             UpdateSortingLayer();
         }
