@@ -99,7 +99,7 @@ public class Barilabomb : Enemy {
 		// position.
 		yield return new WaitForSeconds (0.2f);
 
-		GameObject instance = Instantiate (cannonball, new Vector3 (transform.position.x, transform.position.y + 0.2f, 0f), Quaternion.identity) as GameObject;
+		Instantiate (cannonball, new Vector3 (transform.position.x, transform.position.y + 0.2f, 0f), Quaternion.identity);
 
 		yield return null;
 	}

@@ -152,7 +152,7 @@ public class BoardManager : MonoBehaviour {
 	protected IEnumerator AddWoodGroundDelay(Vector3 pos){
 		yield return new WaitForSeconds (Random.value * 40f);
 
-		GameObject instance = Instantiate (hammerTile, new Vector3 (pos.x, pos.y, 0f), Quaternion.identity) as GameObject;
+		Instantiate (hammerTile, new Vector3 (pos.x, pos.y, 0f), Quaternion.identity);
 
 		yield return null;
 	}
