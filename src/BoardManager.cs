@@ -5,7 +5,8 @@ using Random = UnityEngine.Random;
 using System.Collections.Generic;
 
 /// <summary>
-/// Builds the board once, then runs AddUnits and AddBonus as self-restarting coroutines.
+/// Builds the board once, then runs AddUnits as a self-restarting coroutine, and AddBonus at the
+/// start and after each enemy added.
 /// </summary>
 public class BoardManager : MonoBehaviour {
 
