@@ -108,8 +108,8 @@ public static class Scene {
 		Console.WriteLine ("Tiles left: " + GameObject.FindGameObjectsWithTag ("Ground").Length);
 		Console.WriteLine ("Enemies: " + Count ("Enemy"));
 		Console.WriteLine ("Bonuses: " + Count ("Bonus"));
-		Player life = GameObject.FindObjectOfType (typeof (Player)) as Player;
-		Console.WriteLine ("Player life: " + life.GetLife () + " of " + life.GetMaxLife ());
+		Player player = GameObject.FindObjectOfType (typeof (Player)) as Player;
+		Console.WriteLine ("Player life: " + player.GetLife () + " of " + player.GetMaxLife ());
 	}
 
 	static string Count (string tag) {
