@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, in the scene that the start builds.
+/// One test for each thing the scripts do, in the scene that the start builds.
 /// </summary>
 public class JobTests : SceneTest {
 	static string Kind (GameObject tile) {

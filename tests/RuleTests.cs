@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules and branches that the jobs rest on.
+/// The rules and branches that the scripts' work rests on.
 /// </summary>
 public class RuleTests : SceneTest {
 	[Fact]
